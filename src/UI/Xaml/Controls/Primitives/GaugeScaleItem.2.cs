@@ -7,15 +7,13 @@ namespace Microsoft.UI.Xaml.Controls.Primitives
     /// <summary>
     /// One dial tick mark; size depends on whether value is a multiple of 10, 5, or neither.
     /// </summary>
-    public class GaugeScaleItem
+    public partial class GaugeScaleItem
     {
         public double Height { get; private set; }
         public double Width { get; private set; }
 
         public double TransformX { get; private set; }
         public double TransformY { get; private set; }
-
-        public double Angle { get; private set; }
 
         public GaugeScaleItem(double value, double scale)
         {

@@ -12,7 +12,7 @@ namespace Microsoft.UI.Xaml.Controls.Primitives
     /// 160 to radius 180 at Scale * value / 100 degrees.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public sealed class GaugeScaleItem
+    public sealed partial class GaugeScaleItem
     {
         public GaugeScaleItem(int value, double scale)
         {
