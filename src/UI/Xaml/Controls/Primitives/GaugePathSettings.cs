@@ -131,8 +131,8 @@ namespace Microsoft.UI.Xaml.Controls.Primitives
         /// <param name="innerRadius">Inner Radius</param>
         private void DrawSegment(Point p1, Point p2, Point p3, Point p4, double outerRadius, double innerRadius)
         {
-            // Outline order: move in to the inner radius, sweep back along the inner arc
-            // counterclockwise, move out, then sweep the outer arc clockwise back to p1.
+            // Outline order: move in to the inner radius, sweep along the inner arc clockwise to
+            // the end angle, move out, then sweep the outer arc counterclockwise back to p1.
             var pathSegmentCollection = new PathSegmentCollection
                                             {
                                                 new LineSegment {Point = p2},
@@ -140,7 +140,7 @@ namespace Microsoft.UI.Xaml.Controls.Primitives
                                                     {
                                                         Size = new Size(innerRadius, innerRadius),
                                                         Point = p3,
-                                                        SweepDirection = SweepDirection.Counterclockwise,
+                                                        SweepDirection = SweepDirection.Clockwise,
                                                         IsLargeArc = IsLargeArc
                                                     },
                                                 new LineSegment { Point = p4 },
@@ -148,7 +148,7 @@ namespace Microsoft.UI.Xaml.Controls.Primitives
                                                     {
                                                         Size = new Size(outerRadius, outerRadius),
                                                         Point = p1,
-                                                        SweepDirection = SweepDirection.Clockwise,
+                                                        SweepDirection = SweepDirection.Counterclockwise,
                                                         IsLargeArc = IsLargeArc
                                                     }
                                             };
