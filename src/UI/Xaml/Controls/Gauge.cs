@@ -289,7 +289,7 @@ namespace Microsoft.UI.Xaml.Controls
 
         #endregion
 
-        #region Gauge stroke thinkness
+        #region Gauge stroke thickness
 
         private static void OnGaugeStrokeThicknessPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs args)
         {
@@ -372,8 +372,7 @@ namespace Microsoft.UI.Xaml.Controls
 
             // If clamping changed the value, writing it back re-enters this callback with the
             // in-range value. Only that final pass (or an in-range value at first) reaches
-            // SetAngleFromValue. The incoming value is ignored; the angle always comes from Scale
-            // and RotationAngle.
+            // SetAngleFromValue, which reads Value and Scale itself.
             if (value != Value)
                 Value = value;
             else
@@ -404,7 +403,7 @@ namespace Microsoft.UI.Xaml.Controls
         {
             // Any state other than Visible is normalised to Collapsed before the visual state is
             // chosen.
-            if ((int)value != (int)Visibility.Visible) value = Visibility.Collapsed;
+            if (value != Visibility.Visible) value = Visibility.Collapsed;
 
             if (ScaleVisibility != value)
                 ScaleVisibility = value;
@@ -504,7 +503,7 @@ namespace Microsoft.UI.Xaml.Controls
         private void SetAngleFromValue()
         {
             // Example: Value 50 with Scale 270 gives an Angle of 135 degrees.
-            Angle = (Value * Scale) / 100.0;
+            Angle = (Value * Scale) / ValueMaximumValue;
 
             // The indicator arc is rebuilt only once the template is applied, or in design mode.
             if (isApplyTemplate || DesignerProperties.GetIsInDesignMode(this))
@@ -557,7 +556,7 @@ namespace Microsoft.UI.Xaml.Controls
 
             // Only one wrap is needed, since the sum is at most 360 + 90 + 180 = 630. A value of
             // exactly 360 is not wrapped.
-            if (value > 360) value -= 360;
+            if (value > RotationAngleMaximumValue) value -= RotationAngleMaximumValue;
 
             return value;
         }
@@ -579,7 +578,7 @@ namespace Microsoft.UI.Xaml.Controls
         private IEnumerable<GaugeScaleItem> GenerateScaleCollection()
         {
             // Produces 101 ticks, one for each whole percent from 0 to 100 inclusive.
-            for (var i = 0; i <= 100; i++)
+            for (var i = 0; i <= ValueMaximumValue; i++)
             {
                 yield return new GaugeScaleItem(i, Scale);
             }
