@@ -4,8 +4,6 @@ namespace Microsoft
 
     using System.Windows;
     using System.Windows.Controls;
-    using System.Windows.Ink;
-    using System.Windows.Media.Animation;
 
     #endregion
 

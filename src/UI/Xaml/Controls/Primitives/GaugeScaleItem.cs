@@ -18,8 +18,7 @@ namespace Microsoft.UI.Xaml.Controls.Primitives
         {
             // Example: scale 270 and value 50 give an angle of 135 degrees.
             double angle = scale / 100 * value;
-            double lineMargin = 0;
-            double lineStart = 160 - lineMargin;
+            double lineStart = 160;
             double lineEnd = lineStart + 20;
 
             var startPoint = GaugePathSettings.ComputeCartesianCoordinate(lineStart, angle);
